@@ -154,7 +154,7 @@ namespace Vector.DaVinci.Workflow.Control.Api
     private static void PatchSavedFile(string fileName)
     {
       XslCompiledTransform transformr = new XslCompiledTransform(true);
-      transformr.Load(typeof(StripEmptyElements));
+      transformr.Load(XmlReader.Create(new StringReader(StripEmptyElements.Stylesheet)));
       using (TempFile output = new TempFile())
       {
         transformr.Transform(fileName, output.TempFilePath);

@@ -141,7 +141,7 @@ namespace Vector.DaVinci.Vase
                             continue;
 
                         default:
-                            ErrorRecordItemFactory.Fatal(ErrorId.UnsupportedSchemaVersion, null, schemaVersion, fileName);
+                            ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Fatal(ErrorId.UnsupportedSchemaVersion, null, schemaVersion, fileName));
                             break;
                     }
                 }
@@ -340,7 +340,7 @@ namespace Vector.DaVinci.Vase
                     return false;
                 }
 
-                string outputFilePathName = directory + "\\" + originalFileName + "_" + postfix + extension;
+                string outputFilePathName = Path.Combine(directory, originalFileName + "_" + postfix + extension);
 
                 // Overwrite existing file
                 if (File.Exists(outputFilePathName))
@@ -462,9 +462,8 @@ namespace Vector.DaVinci.Vase
             {
                 using (FileStream inputStream = File.OpenRead(fileName))
                 {
-                    string inputDocumentSchemaPath = string.Format(
-                        "{0}\\Schema\\{1}", 
-                        Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
+                    string inputDocumentSchemaPath = Path.Combine(
+                        Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "Schema",
                         VaseSymbols.UserVariableSchemaFile);
 
                     if (string.IsNullOrEmpty(inputDocumentSchemaPath))
