@@ -5,22 +5,19 @@ namespace Vector.DaVinci.Workflow.ErrorHandling
   /// </summary>
   public sealed class ErrorRecordItem
   {
+    private readonly string text;
+
     internal ErrorRecordItem(ErrorSeverity severity, ErrorId id, string message)
     {
       Severity = severity;
-      Id = id;
-      Message = message;
+      text = string.Format("{0} {1}: {2}", severity, id, message);
     }
 
     public ErrorSeverity Severity { get; private set; }
 
-    public ErrorId Id { get; private set; }
-
-    public string Message { get; private set; }
-
     public override string ToString()
     {
-      return string.Format("{0} {1}: {2}", Severity, Id, Message);
+      return text;
     }
   }
 }
