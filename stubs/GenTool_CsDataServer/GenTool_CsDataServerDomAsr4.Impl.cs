@@ -55,12 +55,10 @@ namespace GenTool_CsDataServerDomAsr4.Impl
 
       var file = new AsrFileReference(filePath, document);
       var defined = new HashSet<string>(files.SelectMany(f => AUTOSAR.Referables(f.Document)).Select(AUTOSAR.PathOf));
-      foreach (var element in AUTOSAR.Referables(document).Where(e => e.LocalName != "AR-PACKAGE"))
+      var paths = AUTOSAR.Referables(document).Where(e => e.LocalName != "AR-PACKAGE").Select(AUTOSAR.PathOf);
+      foreach (var path in paths.Where(defined.Contains))
       {
-        if (defined.Contains(AUTOSAR.PathOf(element)))
-        {
-          project.Report(file, string.Format("{0} is defined more than once.", AUTOSAR.PathOf(element)));
-        }
+        project.Report(file, string.Format("{0} is defined more than once.", path));
       }
       files.Add(file);
     }
