@@ -130,6 +130,7 @@ namespace Vase.Tests
         [InlineData("-u bad.xml", "Error Vase_VersionInfoInvalidSchema")]
         [InlineData("-u missing.xml", "Error UserVariableFileNotFound")]
         [InlineData("-u twice.xml", "Error UserVariableRedefinition")]
+        [InlineData("-d a#1 -d a#2", "Error UserVariableRedefinition: The user variable a is defined twice.")]
         [InlineData("-l two", "Error InvalidSwitchArgument")]
         [InlineData("-y syntax.py", "Error CompileErrorsPythonScript")]
         [InlineData("-y raise.py", "Error ExceptionThrownByPythonScript", "ValueError: boom")]

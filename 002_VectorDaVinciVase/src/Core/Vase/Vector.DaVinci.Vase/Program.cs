@@ -292,6 +292,12 @@ namespace Vector.DaVinci.Vase
                     ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.RedefinitionForUserVariable, null, nameAndValue[0]));
                 }
 
+                if (commandLineSymbolDefinitions.ContainsKey(nameAndValue[0]))
+                {
+                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.UserVariableRedefinition, null, nameAndValue[0]));
+                    continue;
+                }
+
                 commandLineSymbolDefinitions.Add(nameAndValue[0], nameAndValue[1]);
             }
         }
