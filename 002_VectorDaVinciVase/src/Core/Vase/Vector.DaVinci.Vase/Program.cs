@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Linq;
 using System.Xml.Schema;
 using System.Xml;
 using System.Xml.XPath;
@@ -173,7 +172,7 @@ namespace Vector.DaVinci.Vase
                 if (string.IsNullOrEmpty(exeDir))
                 {
                     // Report error
-                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.CurrentDirectoryInvalid, (object)null));
+                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.CurrentDirectoryInvalid, null));
                 }
                 else if (exeDir.Length >= 248)
                 {
@@ -266,11 +265,11 @@ namespace Vector.DaVinci.Vase
             {
                 if (string.IsNullOrEmpty(symbol))
                 {
-                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.EmptyDefineString, (object)null));
+                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.EmptyDefineString, null));
                     continue;
                 }
 
-                var nameAndValue = symbol.Split('#').ToArray();
+                var nameAndValue = symbol.Split('#');
                 if (nameAndValue.Length != 2)
                 {
                     ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.InvalidDefineString, null, symbol));
@@ -379,15 +378,15 @@ namespace Vector.DaVinci.Vase
         {
             // In case that IRONPYTHONPATH is set, add its contents to the search path ...
             List<string> entries = new List<string>();
-            var p = System.Environment.GetEnvironmentVariable("IRONPYTHONPATH");
+            var ironPythonPath = System.Environment.GetEnvironmentVariable("IRONPYTHONPATH");
 
-            if (string.IsNullOrEmpty(p))
+            if (string.IsNullOrEmpty(ironPythonPath))
             {
                 return entries;
             }
             else
             {
-                entries.AddRange(p.Split(';'));
+                entries.AddRange(ironPythonPath.Split(';'));
                 return entries;
             }
         }
@@ -442,7 +441,7 @@ namespace Vector.DaVinci.Vase
         {
             if (string.IsNullOrEmpty(fileName))
             {
-                ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.EmptyUserVariableFileNameArgument, (object)null));
+                ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.EmptyUserVariableFileNameArgument, null));
                 return;
             }
 
@@ -522,7 +521,7 @@ namespace Vector.DaVinci.Vase
                                 var userVariableName = userVariablesElement.GetAttribute(VaseSymbols.UserVariableNameAttribute, "");
                                 if (string.IsNullOrEmpty(userVariableName))
                                 {
-                                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.UserVariableNameMissing, (object)null));
+                                    ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.UserVariableNameMissing, null));
                                     return;
                                 }
                                 var userVariableValue = userVariablesElement.GetAttribute(VaseSymbols.UserVariableValueAttribute, "");
