@@ -20,7 +20,7 @@ namespace Vector.DaVinci.Workflow.Control.Api
   {
     internal static string AutosarXmlNamespace { get { return "http://autosar.org/schema/r4.0"; } }
     internal static string XmlNamespace { get { return "http://www.w3.org/XML/1998/namespace"; } }
-    internal static string AutorsarSchema { get { return "AUTOSAR_4-2-2.xsd"; } }
+    internal static string AutosarSchema { get { return "AUTOSAR_4-2-2.xsd"; } }
     internal static string XmlSchema { get { return "xml.xsd"; } }
     internal static string SchemaDir { get { return "Schema"; } }
   }
@@ -153,11 +153,11 @@ namespace Vector.DaVinci.Workflow.Control.Api
 
     private static void PatchSavedFile(string fileName)
     {
-      XslCompiledTransform transformr = new XslCompiledTransform(true);
-      transformr.Load(XmlReader.Create(new StringReader(StripEmptyElements.Stylesheet)));
+      XslCompiledTransform transformer = new XslCompiledTransform(true);
+      transformer.Load(XmlReader.Create(new StringReader(StripEmptyElements.Stylesheet)));
       using (TempFile output = new TempFile())
       {
-        transformr.Transform(fileName, output.TempFilePath);
+        transformer.Transform(fileName, output.TempFilePath);
         File.Delete(fileName);
         File.Move(output.TempFilePath, fileName);
       }
@@ -168,9 +168,9 @@ namespace Vector.DaVinci.Workflow.Control.Api
       settings = new XmlReaderSettings();
       try
       {
-        var executingAssembly = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-        settings.Schemas.Add(LoaderSymbols.AutosarXmlNamespace, StringUtilities.AppendWithBackslash(executingAssembly, LoaderSymbols.SchemaDir, LoaderSymbols.AutorsarSchema));
-        settings.Schemas.Add(LoaderSymbols.XmlNamespace, StringUtilities.AppendWithBackslash(executingAssembly, LoaderSymbols.SchemaDir, LoaderSymbols.XmlSchema));
+        var executingAssemblyDirectory = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+        settings.Schemas.Add(LoaderSymbols.AutosarXmlNamespace, StringUtilities.AppendWithBackslash(executingAssemblyDirectory, LoaderSymbols.SchemaDir, LoaderSymbols.AutosarSchema));
+        settings.Schemas.Add(LoaderSymbols.XmlNamespace, StringUtilities.AppendWithBackslash(executingAssemblyDirectory, LoaderSymbols.SchemaDir, LoaderSymbols.XmlSchema));
       }
       catch (XmlSchemaException e)
       {
@@ -200,8 +200,7 @@ namespace Vector.DaVinci.Workflow.Control.Api
 
     private static void HandleSchemaValidationIssue(object sender, ValidationEventArgs e)
     {
-      XmlSeverityType severity = e.Severity;
-      switch (severity)
+      switch (e.Severity)
       {
         case XmlSeverityType.Error:
           ErrorRecordStore.Instance.Add(ErrorRecordItemFactory.Error(ErrorId.XML_VALIDATION_ERROR,
