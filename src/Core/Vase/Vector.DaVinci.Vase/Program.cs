@@ -301,11 +301,11 @@ namespace Vector.DaVinci.Vase
             }
         }
 
-        private static void SetSearchPath(ScriptEngine scriptEngine, VaseCmdLineParser cmdLineParser, string exePath)
+        private static void SetSearchPath(ScriptEngine scriptEngine, VaseCmdLineParser cmdLineParser, string exeDir)
         {
             var searchPath = scriptEngine.GetSearchPaths();
-            searchPath.Add(exePath);
-            searchPath.Add(Path.GetFullPath(exePath + "/../" + VaseSymbols.LibDir));
+            searchPath.Add(exeDir);
+            searchPath.Add(Path.GetFullPath(exeDir + "/../" + VaseSymbols.LibDir));
             foreach (var entry in cmdLineParser.SearchPath)
             {
                 if (!string.IsNullOrEmpty(entry))
